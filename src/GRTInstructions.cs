@@ -4,7 +4,6 @@ using System.Security.Permissions;
 using WelmeVio.BA.BackupEngines.FileCopy;
 using WelmeVio.BA.BackupSchemes;
 using WelmeVio.BA.BackupSelections;
-using WelmeVio.Collections;
 using WelmeVio.Functional;
 using WelmeVio.Traverser;
 

@@ -6,12 +6,10 @@ using System.Windows.Forms;
 using WelmeVio.BA.BackupEngines.Daemons.Core;
 using WelmeVio.BA.CloudCity.Restore;
 using WelmeVio.BA.Core.ExceptionHandling;
-using WelmeVio.BackupAssist.Diagnostics.UI;
 using WelmeVio.BA.CoreIPC;
 using WelmeVio.BA.Daemons;
 using WelmeVio.BA.Daemons.Core;
 using WelmeVio.BA.Restore;
-using WelmeVio.BackupAssist;
 using WelmeVio.Commands.Remoting;
 using WelmeVio.Daemons;
 using WelmeVio.Daemons.StandardLogging;
@@ -35,6 +33,12 @@ namespace GRT
 		public Program(string[] args)
 		{
 			this.args = args;
+		}
+
+		[STAThread]
+		static void Main(string[] args)
+		{
+			new Program(args).Run();
 		}
 
 		internal static OpeningFileFromBackupDlg _loadingPopup = null;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Security.Principal;
-using BackupAssist.UI.ContentPanels.Job.Destination;
 using WelmeVio;
 using WelmeVio.BA.BackupDestinations;
 using WelmeVio.BA.BackupSelections;
@@ -12,7 +11,6 @@ using WelmeVio.BA.IO.DirectoryPicker;
 using WelmeVio.BA.Images;
 using WelmeVio.BA.Restore;
 using WelmeVio.BA.Restore.Progress;
-using WelmeVio.ErrorHandling;
 using WelmeVio.FileCatalogue;
 using WelmeVio.FileCatalogue.BackupManagement;
 using WelmeVio.Functional;
@@ -576,7 +574,7 @@ namespace GRT.Controls
 
 		private void ShowWarning(string msg)
 		{
-			MessageBox.Show(msg, Controller.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			MessageBox.Show(msg, Software.Instance.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 		}
 
 		private void ShowError(string error)

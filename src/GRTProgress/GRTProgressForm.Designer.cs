@@ -29,7 +29,7 @@ namespace GRT.GRTProgress
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(GRTProgressForm));
-            this.activityMonitor1 = new CortexIT.BA.Activities.Controls.ActivityMonitor();
+            this.activityMonitor1 = new WelmeVio.BA.Activities.Controls.ActivityMonitor();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.buttonErrors = new System.Windows.Forms.Button();
             this.buttonClose = new System.Windows.Forms.Button();
@@ -127,7 +127,7 @@ namespace GRT.GRTProgress
         #endregion
 
         private System.Windows.Forms.Button buttonClose;
-        private CortexIT.BA.Activities.Controls.ActivityMonitor activityMonitor1;
+        private WelmeVio.BA.Activities.Controls.ActivityMonitor activityMonitor1;
         private System.Windows.Forms.Button buttonCancel;
         private System.Windows.Forms.Button buttonErrors;
         private System.Windows.Forms.LinkLabel linkRestoreLog;

@@ -5,23 +5,11 @@ namespace GRT.GRTProgress
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using CortexIT.Activities;
-    using CortexIT.BA.Activities.Controls;
-    using CortexIT.BA.Restore;
-    using CortexIT.BA.Restore.Progress;
-    using CortexIT.Core;
-    using CortexIT.Globalization;
-    using CortexIT.Logging;
-    using IDesign.Threading;
-    using CortexIT.Reports.Replicator;
-    using CortexIT.Restore;
-    using CortexIT.Restore.ReportBuilder;
-    using CortexIT.Restore.Targets;
-    using CortexIT.Software;
-    using CortexIT.Stats;
-    using CortexIT.Windows.Forms.Popups;
+    using WelmeVio.BA.Restore.Progress;
+    using WelmeVio.Globalization;
+    using WelmeVio.Restore;
+    using WelmeVio.Windows.Forms.Popups;
     using GRT.Properties;
-    using CortexIT.Restore.Options.BackupAssist;
 
     /// <summary>
     /// GRT Restore Progress Dialog.
@@ -138,8 +126,8 @@ namespace GRT.GRTProgress
         {
             // Handlers are added on every call, so StartCopy must run only once per form or the
             // restore would run its handlers twice.
-            bgw.DoWork += new IDesign.Threading.DoWorkEventHandler(bgw_DoWorkRestore);
-            bgw.RunWorkerCompleted += new IDesign.Threading.RunWorkerCompletedEventHandler(bgw_RunWorkerCompletedRestore);
+            bgw.DoWork += new DoWorkEventHandler(bgw_DoWorkRestore);
+            bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgw_RunWorkerCompletedRestore);
 
             this.buttonClose.Enabled = false;
             this.buttonCancel.Enabled = true;
@@ -152,23 +140,23 @@ namespace GRT.GRTProgress
             Cursor = Cursors.AppStarting;
         }
 
-        IDesign.Threading.BackgroundWorker bgw = new IDesign.Threading.BackgroundWorker();
+        BackgroundWorker bgw = new BackgroundWorker();
 
         /// <summary>
         /// Runs on the worker thread, so the medium-change subscription lives only for the duration
         /// of DoActivities. The finally unhooks it even when the restore throws, so a later run
         /// never gets a second prompt per request.
         /// </summary>
-        void bgw_DoWorkRestore(object sender, IDesign.Threading.DoWorkEventArgs e)
+        void bgw_DoWorkRestore(object sender, DoWorkEventArgs e)
         {
-            this.controller.ChangeOfMediumRequired += new CortexIT.Restore.ZipRestorer.ChangeMediumHandler(this.controller_ChangeOfMediumRequired);
+            this.controller.ChangeOfMediumRequired += new WelmeVio.Restore.ZipRestorer.ChangeMediumHandler(this.controller_ChangeOfMediumRequired);
             try
             {
                 controller.DoActivities(true);
             }
             finally
             {
-                this.controller.ChangeOfMediumRequired -= new CortexIT.Restore.ZipRestorer.ChangeMediumHandler(this.controller_ChangeOfMediumRequired);
+                this.controller.ChangeOfMediumRequired -= new WelmeVio.Restore.ZipRestorer.ChangeMediumHandler(this.controller_ChangeOfMediumRequired);
             }
         }
 
@@ -178,7 +166,7 @@ namespace GRT.GRTProgress
             // the restore waits for the media swap before reading on.
             if (this.InvokeRequired)
             {
-                this.Invoke(new CortexIT.Restore.ZipRestorer.ChangeMediumHandler(this.controller_ChangeOfMediumRequired), new object[] { sender, args });
+                this.Invoke(new WelmeVio.Restore.ZipRestorer.ChangeMediumHandler(this.controller_ChangeOfMediumRequired), new object[] { sender, args });
                 return;
             }
             WarningPopup popup = new WarningPopup(lsUnexpectedLabel, args.PromptToChange);
@@ -195,7 +183,7 @@ namespace GRT.GRTProgress
             MessageBox.Show(error, this.productName, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
-        private void bgw_RunWorkerCompletedRestore(object sender, IDesign.Threading.RunWorkerCompletedEventArgs e)
+        private void bgw_RunWorkerCompletedRestore(object sender, RunWorkerCompletedEventArgs e)
         {
             this.OnCopyComplete(sender, e);
         }
@@ -231,7 +219,7 @@ namespace GRT.GRTProgress
             // Hidden when no log path was set, so the link never tries to open an empty path.
             this.linkRestoreLog.Visible = !string.IsNullOrWhiteSpace(this.Controller.RestoreLogFullPath);
 
-            IDesign.Threading.RunWorkerCompletedEventArgs args = e as IDesign.Threading.RunWorkerCompletedEventArgs;
+            RunWorkerCompletedEventArgs args = e as RunWorkerCompletedEventArgs;
             if (args != null)
             {
                 // An exception escaping DoActivities arrives here. It is shown only after the
