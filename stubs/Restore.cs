@@ -106,7 +106,7 @@ namespace WelmeVio.BA.Restore
 					else
 						argumentError = "The -guest switch needs the name of a guest.";
 				}
-				else if (arg.StartsWith("-") || arg.StartsWith("/"))
+				else if (arg.StartsWith("-"))
 					argumentError = argumentError ?? string.Format("Unknown switch {0}.", arg);
 				else
 					cataloguePath = cataloguePath ?? arg;
