@@ -1,6 +1,7 @@
 // Stand-in for the framework's activities: an activity carries a progress object, and the
 // activity monitor shows it in the detail control that the progress class names.
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using WelmeVio.BA.Activities;
 
@@ -40,6 +41,7 @@ namespace WelmeVio.BA.Activities.Controls
 	{
 		private Activity activity;
 		private IActivityDetail detail;
+		private int updatePending;
 
 		public bool GroupSubActivities { get; set; }
 
@@ -58,13 +60,19 @@ namespace WelmeVio.BA.Activities.Controls
 			activity.Changed += OnActivityChanged;
 		}
 
+		/// <summary>
+		/// Shows the progress on the UI thread. At most one update waits there at a time, and it
+		/// reads the latest progress, so a fast activity does not flood the UI.
+		/// </summary>
 		private void OnActivityChanged(object sender, EventArgs e)
 		{
 			if (InvokeRequired)
 			{
-				BeginInvoke(new EventHandler(OnActivityChanged), sender, e);
+				if (Interlocked.Exchange(ref updatePending, 1) == 0)
+					BeginInvoke(new EventHandler(OnActivityChanged), sender, e);
 				return;
 			}
+			Interlocked.Exchange(ref updatePending, 0);
 			if (sender == activity)
 				detail.ActivityDetail = activity.Progress;
 		}

@@ -209,6 +209,8 @@ namespace WelmeVio.BA.Restore.Progress
 					restoreLog.WriteLine("Kept existing file: {0}", target);
 				else
 				{
+					if (Directory.Exists(target))
+						throw new IOException(string.Format("A folder stands at {0}.", target));
 					Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
 					File.Copy(source, target, true);
 					File.SetLastWriteTimeUtc(target, File.GetLastWriteTimeUtc(source));
