@@ -198,6 +198,8 @@ namespace WelmeVio.BA.Restore.Progress
 			Progress.From = source;
 			Progress.CurrentFile = target;
 			Progress.CurrentStatus = RestoreProgressStatus.DataReceived;
+			// Raised before the medium may be asked for, so the progress shows the file being waited on.
+			Changed();
 			try
 			{
 				if (!WaitForMedium(source))
