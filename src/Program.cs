@@ -52,6 +52,7 @@ namespace GRT
 		{
 
 			Thread dialogThread = new Thread(_ShowPopupWhilePreparingMainForm);
+			_loadingPopupCreated.Reset();
 			dialogThread.Start();
 
 			_loadingPopupCreated.WaitOne();
