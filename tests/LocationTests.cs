@@ -18,7 +18,9 @@ namespace GRT.Tests
 		/// thread: a timer started on a thread without a message queue goes to whichever thread next
 		/// activates a window (often the loading popup's), so a window is activated here first; and
 		/// WindowsFormsSynchronizationContext posts to one control made on the process's first UI
-		/// thread, so a BackgroundWorker would never complete on a later test's thread.
+		/// thread, so a BackgroundWorker would never complete on a later test's thread. The main window
+		/// waits for the loading popup's thread to end its loop: both threads read the one X connection,
+		/// and an expanding tree waits for an X event that the other thread may take.
 		/// </summary>
 		static void Run(Backup backup, Func<Form, bool> handler)
 		{
@@ -35,7 +37,7 @@ namespace GRT.Tests
 					typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, poster);
 					Ui.Main(backup.Catalogue);
 				}
-			}, handler);
+			}, form => Ui.IsMainForm(form) && ((Form)typeof(Program).GetField("_loadingPopup", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).IsHandleCreated ? false : handler(form));
 		}
 
 		[Fact]
