@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,30 +13,14 @@ namespace GRT.Tests
 	public class LocationTests
 	{
 		/// <summary>
-		/// Ui.Run with Main on the backup, minding two ways in which Mono ties WinForms to an earlier
-		/// thread: a timer started on a thread without a message queue goes to whichever thread next
-		/// activates a window (often the loading popup's), so a window is activated here first; and
-		/// WindowsFormsSynchronizationContext posts to one control made on the process's first UI
-		/// thread, so a BackgroundWorker would never complete on a later test's thread. The main window
-		/// waits for the loading popup's thread to end its loop: both threads read the one X connection,
-		/// and an expanding tree waits for an X event that the other thread may take.
+		/// Ui.Run with Main on the backup. The main window is handled once the loading popup's thread
+		/// has ended its loop: both threads read the one X connection, and an expanding tree waits for
+		/// an X event that the other thread may take.
 		/// </summary>
 		static void Run(Backup backup, Func<Form, bool> handler)
 		{
-			Ui.Run(() =>
-			{
-				using (var first = new Form { ShowInTaskbar = false, StartPosition = FormStartPosition.Manual, Location = new Point(-100, -100), Size = new Size(10, 10) })
-				{
-					first.Show();
-					first.Activate();
-				}
-				using (var poster = new Control())
-				{
-					poster.CreateControl();
-					typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, poster);
-					Ui.Main(backup.Catalogue);
-				}
-			}, form => Ui.IsMainForm(form) && ((Form)typeof(Program).GetField("_loadingPopup", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).IsHandleCreated ? false : handler(form));
+			FieldInfo popup = typeof(Program).GetField("_loadingPopup", BindingFlags.NonPublic | BindingFlags.Static);
+			Ui.Run(() => Ui.Main(backup.Catalogue), form => Ui.IsMainForm(form) && ((Form)popup.GetValue(null)).IsHandleCreated ? false : handler(form));
 		}
 
 		[Fact]
@@ -115,12 +98,8 @@ namespace GRT.Tests
 						File.Delete(Path.Combine(backup.Folder, "d/a.txt"));
 						File.Delete(Path.Combine(backup.Folder, "d/b.txt"));
 						Ui.Find(grt, "folderBrowserTextBox1").Text = backup.Target;
-						// Mono fires no tick while one runs: click after this tick, so the dialogs get handled.
-						form.BeginInvoke(new Action(() =>
-						{
-							grt.buttonRestore.PerformClick();
-							form.Close();
-						}));
+						grt.buttonRestore.PerformClick();
+						form.Close();
 						return true;
 					}
 					if (form is WarningPopup)
