@@ -55,7 +55,6 @@ namespace GRT
 			// own popup and not for an earlier one.
 			_loadingPopupCreated.Reset();
 			Thread dialogThread = new Thread(_ShowPopupWhilePreparingMainForm);
-			_loadingPopupCreated.Reset();
 			dialogThread.Start();
 
 			_loadingPopupCreated.WaitOne();
