@@ -411,19 +411,12 @@ namespace WelmeVio.Restore.Exchange
 				Size = new Size(ContentWidth, 2 * Font.Height + 4),
 				Text = ComposeMessage()
 			};
-			ProgressBar progressBar = new ProgressBar
-			{
-				Name = "progressBar",
-				Style = ProgressBarStyle.Marquee,
-				MarqueeAnimationSpeed = 50,
-				Location = new Point(DialogLayout.Margin, labelMessage.Bottom + 6),
-				Size = new Size(ContentWidth, 18)
-			};
-			int buttonTop = progressBar.Bottom + DialogLayout.Margin;
+			// No animation: Mono's X11 driver is not safe when two UI threads paint at once.
+			int buttonTop = labelMessage.Bottom + DialogLayout.Margin;
 			Button buttonCancel = DialogLayout.MakeButton("buttonCancel", "Cancel", DialogResult.None);
 			buttonCancel.Location = new Point(DialogLayout.Margin + ContentWidth - DialogLayout.ButtonWidth, buttonTop);
 			buttonCancel.Click += buttonCancel_Click;
-			Controls.AddRange(new Control[] { labelMessage, progressBar, buttonCancel });
+			Controls.AddRange(new Control[] { labelMessage, buttonCancel });
 			CancelButton = buttonCancel;
 			ClientSize = new Size(ContentWidth + 2 * DialogLayout.Margin, buttonTop + DialogLayout.ButtonHeight + DialogLayout.Margin);
 		}

@@ -12,15 +12,9 @@ namespace GRT.Tests
 {
 	public class LocationTests
 	{
-		/// <summary>
-		/// Ui.Run with Main on the backup. The main window is handled once the loading popup's thread
-		/// has ended its loop: both threads read the one X connection, and an expanding tree waits for
-		/// an X event that the other thread may take.
-		/// </summary>
 		static void Run(Backup backup, Func<Form, bool> handler)
 		{
-			FieldInfo popup = typeof(Program).GetField("_loadingPopup", BindingFlags.NonPublic | BindingFlags.Static);
-			Ui.Run(() => Ui.Main(backup.Catalogue), form => Ui.IsMainForm(form) && ((Form)popup.GetValue(null)).IsHandleCreated ? false : handler(form));
+			Ui.Run(() => Ui.Main(backup.Catalogue), handler);
 		}
 
 		[Fact]

@@ -172,10 +172,20 @@ namespace GRT.Tests
 					backup.Add("many/f" + i + ".txt", "x");
 				string status = null;
 				int processed = 0;
+				bool subscribed = false, clicked = false;
 				WithMainWindow(backup, grt => Restore(grt, backup.Target, "many"), progress =>
 				{
-					if (progress.Controller.Progress.ItemsProcessed > 0 && Ui.Find(progress, "buttonCancel").Enabled)
-						Ui.Click(progress, "buttonCancel");
+					// A busy UI fires no timer, so Cancel is clicked through the UI's queue once a
+					// file has been restored.
+					if (!subscribed && (subscribed = true))
+						progress.Controller.Activities.Changed += (s, e) =>
+						{
+							if (progress.Controller.Progress.ItemsProcessed > 0 && !clicked)
+							{
+								clicked = true;
+								progress.BeginInvoke(new Action(() => Ui.Click(progress, "buttonCancel")));
+							}
+						};
 					// The errors button is enabled when the restore has ended.
 					if (!Ui.Find(progress, "buttonErrors").Enabled || !Done(progress))
 						return false;

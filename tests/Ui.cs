@@ -59,9 +59,19 @@ namespace GRT.Tests
 					failure = new TimeoutException("Open forms: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + MessageText(f))));
 				if (failure != null)
 					CloseOnItsThread(form);
-				else if (handled.Add(form) && (!form.Visible || form is WelmeVio.Restore.Exchange.OpeningFileFromBackupDlg || !Offer(form)))
+				else if (handled.Add(form) && (!form.Visible || form is WelmeVio.Restore.Exchange.OpeningFileFromBackupDlg || IsMainForm(form) && LoadingPopupAlive() || !Offer(form)))
 					handled.Remove(form);
 			}
+		}
+
+		/// <summary>
+		/// The main window is handled once the loading popup's loop has ended: both threads read
+		/// the one X connection, and an expanding tree waits for an X event that the other may take.
+		/// </summary>
+		static bool LoadingPopupAlive()
+		{
+			var popup = (Form)typeof(Program).GetField("_loadingPopup", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			return popup != null && popup.IsHandleCreated;
 		}
 
 		public static void Run(Action body, Func<Form, bool> formHandler, int timeoutSeconds = 60)
