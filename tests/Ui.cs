@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -17,54 +18,92 @@ namespace GRT.Tests
 	/// </summary>
 	static class Ui
 	{
-		public static void Run(Action body, Func<Form, bool> handler, int timeoutSeconds = 60)
+		static readonly BlockingCollection<Action> jobs = new BlockingCollection<Action>();
+		static Func<Form, bool> handler;
+		static Exception failure;
+		static DateTime deadline;
+		static readonly HashSet<Form> handled = new HashSet<Form>();
+
+		/// <summary>
+		/// One STA thread runs every test's windows: Mono posts the completion of background work
+		/// to the thread that first made a window, so that thread must live for the whole run.
+		/// </summary>
+		static Ui()
 		{
-			Exception failure = null;
 			var thread = new Thread(() =>
 			{
-				var handled = new HashSet<Form>();
-				var timer = new System.Windows.Forms.Timer { Interval = 50 };
-				DateTime deadline = DateTime.Now.AddSeconds(timeoutSeconds);
-				timer.Tick += (s, e) =>
+				new Control().CreateControl();
+				// Mono fires no timer while its own Tick runs, and a handler may open a modal dialog
+				// from a Tick, so there is a timer for each level of nested dialogs.
+				for (int i = 0; i < 5; i++)
 				{
-					foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-					{
-						if (failure != null || DateTime.Now > deadline)
-						{
-							failure = failure ?? new TimeoutException("Open forms: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + MessageText(f))));
-							CloseOnItsThread(form);
-							continue;
-						}
-						if (handled.Contains(form) || !form.Visible || form is WelmeVio.Restore.Exchange.OpeningFileFromBackupDlg)
-							continue;
-						handled.Add(form);
-						try
-						{
-							if (!handler(form))
-								handled.Remove(form);
-						}
-						catch (Exception ex)
-						{
-							failure = failure ?? ex;
-						}
-					}
-				};
-				timer.Start();
-				try
-				{
-					body();
+					var timer = new System.Windows.Forms.Timer { Interval = 50 };
+					timer.Tick += Tick;
+					timer.Start();
 				}
-				catch (Exception ex)
-				{
-					failure = failure ?? ex;
-				}
-				timer.Dispose();
+				foreach (Action job in jobs.GetConsumingEnumerable())
+					job();
 			});
+			thread.IsBackground = true;
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
-			thread.Join();
-			if (failure != null)
-				throw new Exception("UI run failed: " + failure.Message, failure);
+		}
+
+		static void Tick(object sender, EventArgs e)
+		{
+			if (handler == null)
+				return;
+			foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+			{
+				if (failure == null && DateTime.Now > deadline)
+					failure = new TimeoutException("Open forms: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + MessageText(f))));
+				if (failure != null)
+					CloseOnItsThread(form);
+				else if (handled.Add(form) && (!form.Visible || form is WelmeVio.Restore.Exchange.OpeningFileFromBackupDlg || !Offer(form)))
+					handled.Remove(form);
+			}
+		}
+
+		public static void Run(Action body, Func<Form, bool> formHandler, int timeoutSeconds = 60)
+		{
+			Exception result = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				jobs.Add(() =>
+				{
+					handled.Clear();
+					failure = null;
+					deadline = DateTime.Now.AddSeconds(timeoutSeconds);
+					handler = formHandler;
+					try
+					{
+						body();
+					}
+					catch (Exception ex)
+					{
+						failure = failure ?? ex;
+					}
+					handler = null;
+					result = failure;
+					done.Set();
+				});
+				done.Wait();
+			}
+			if (result != null)
+				throw new Exception("UI run failed: " + result.Message, result);
+		}
+
+		static bool Offer(Form form)
+		{
+			try
+			{
+				return handler(form);
+			}
+			catch (Exception ex)
+			{
+				failure = failure ?? ex;
+				return true;
+			}
 		}
 
 		public static void CloseOnItsThread(Form form)
