@@ -51,6 +51,9 @@ namespace GRT
 		private OpeningFileFromBackupDlg GetLoadingPopup()
 		{
 
+			// The event is reset before the popup is built, so a later call waits for its own
+			// popup and not for an earlier one.
+			_loadingPopupCreated.Reset();
 			Thread dialogThread = new Thread(_ShowPopupWhilePreparingMainForm);
 			dialogThread.Start();
 
@@ -61,9 +64,6 @@ namespace GRT
 
 		private void _ShowPopupWhilePreparingMainForm()
 		{
-			// The event is reset before the popup is built, so a later call waits for its own
-			// popup and not for an earlier one.
-			_loadingPopupCreated.Reset();
 			_loadingPopup = new OpeningFileFromBackupDlg();
 			_loadingPopupCreated.Set();
 
