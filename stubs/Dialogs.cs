@@ -2,6 +2,7 @@
 // and exception popups, the backup destination settings dialog, the folder box and the safe
 // progress bar. Written from the calls that the program makes; not the framework's code.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
@@ -385,6 +386,9 @@ namespace WelmeVio.Restore.Exchange
 			internal void Set(IntPtr value) { Interlocked.Exchange(ref handle, value.ToInt64()); }
 		}
 
+		/// <summary>The popups in their modal loops, each on its own thread.</summary>
+		private static readonly List<OpeningFileFromBackupDlg> shownPopups = new List<OpeningFileFromBackupDlg>();
+
 		private readonly object sync = new object();
 		private readonly ManualResetEvent loopEnded = new ManualResetEvent(false);
 		private readonly HandleWindow win32Window = new HandleWindow();
@@ -495,6 +499,10 @@ namespace WelmeVio.Restore.Exchange
 			}
 			finally
 			{
+				lock (shownPopups)
+				{
+					shownPopups.Remove(this);
+				}
 				lock (sync)
 				{
 					// The handle belongs to this thread, which ends now: destroy it here so that a
@@ -521,6 +529,46 @@ namespace WelmeVio.Restore.Exchange
 				Post(new MethodInvoker(CloseForEnd));
 		}
 
+		/// <summary>
+		/// Holds each popup that is shown on another thread still until the result is disposed: its
+		/// thread waits and paints nothing. Mono's X11 driver keeps one text caret for all threads,
+		/// frees its graphics context at each caret move on the caret's thread, and redraws the
+		/// caret after each paint on any thread without a lock; so a dialog with a text box holds
+		/// the popups of other threads while it is open, or a popup's paint may crash the process.
+		/// </summary>
+		internal static IDisposable HoldPopupsOfOtherThreads()
+		{
+			ManualResetEvent release = new ManualResetEvent(false);
+			List<OpeningFileFromBackupDlg> popups;
+			lock (shownPopups)
+			{
+				popups = shownPopups.FindAll(p => p.popupThread != Thread.CurrentThread);
+			}
+			foreach (OpeningFileFromBackupDlg popup in popups)
+			{
+				ManualResetEvent held = new ManualResetEvent(false);
+				try
+				{
+					popup.BeginInvoke(new MethodInvoker(() => { held.Set(); release.WaitOne(); }));
+					WaitHandle.WaitAny(new WaitHandle[] { held, popup.loopEnded }, 5000);
+				}
+				catch (InvalidOperationException)
+				{
+					// The handle or the popup is gone (also ObjectDisposedException): it has closed.
+				}
+			}
+			return new PopupHold(release);
+		}
+
+		private sealed class PopupHold : IDisposable
+		{
+			private readonly ManualResetEvent release;
+
+			internal PopupHold(ManualResetEvent release) { this.release = release; }
+
+			public void Dispose() { release.Set(); }
+		}
+
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			win32Window.Set(Handle);
@@ -543,6 +591,10 @@ namespace WelmeVio.Restore.Exchange
 					return;
 				phase = Phase.Shown;
 				end = endRequested;
+			}
+			lock (shownPopups)
+			{
+				shownPopups.Add(this);
 			}
 			ApplyMessage();
 			// Ended before it was shown: close as soon as the modal loop runs.

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using WelmeVio.BA.BackupDestinations;
 using WelmeVio.FileCatalogue;
 using WelmeVio.FileCatalogue.BackupManagement;
+using WelmeVio.Restore.Exchange;
 using WelmeVio.Windows.Forms.Components;
 
 namespace WelmeVio.Restore.Passwords
@@ -44,6 +45,7 @@ namespace WelmeVio.Restore.Passwords
 		private static string lsPassword = "&Password:";
 
 		private readonly TextBox textBoxPassword;
+		private IDisposable popupHold;
 
 		public GetPasswordControl(string message, BannerFormType type)
 		{
@@ -105,7 +107,30 @@ namespace WelmeVio.Restore.Passwords
 			// Shown without an owner, it must not hide behind the loading popup of another thread.
 			if (Owner == null)
 				TopMost = true;
+			// The password box has a caret: the loading popup of another thread must not paint
+			// until the dialog's windows are gone.
+			popupHold = OpeningFileFromBackupDlg.HoldPopupsOfOtherThreads();
 			base.OnLoad(e);
+		}
+
+		protected override void OnHandleDestroyed(EventArgs e)
+		{
+			base.OnHandleDestroyed(e);
+			ReleasePopups();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				ReleasePopups();
+			base.Dispose(disposing);
+		}
+
+		private void ReleasePopups()
+		{
+			if (popupHold != null)
+				popupHold.Dispose();
+			popupHold = null;
 		}
 	}
 }
