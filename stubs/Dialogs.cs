@@ -516,17 +516,33 @@ namespace WelmeVio.Restore.Exchange
 			}
 		}
 
-		/// <summary>Ends the popup. Works from any thread, also before the popup is shown.</summary>
+		/// <summary>
+		/// Ends the popup. Works from any thread, also before the popup is shown. From another
+		/// thread it returns once the popup's loop has ended (or after 5 s): Mono's X11 driver
+		/// shares one display connection between threads, and windows that the caller shows next
+		/// must not draw while the popup's thread still does.
+		/// </summary>
 		public void EndShowingDlg()
 		{
-			bool post;
+			bool post, wait;
 			lock (sync)
 			{
 				endRequested = true;
 				post = phase == Phase.Shown;
+				wait = (phase == Phase.Starting || phase == Phase.Shown) && Thread.CurrentThread != popupThread;
 			}
 			if (post)
 				Post(new MethodInvoker(CloseForEnd));
+			if (wait)
+			{
+				try
+				{
+					loopEnded.WaitOne(5000);
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}
 		}
 
 		/// <summary>
