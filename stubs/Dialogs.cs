@@ -2,6 +2,7 @@
 // and exception popups, the backup destination settings dialog, the folder box and the safe
 // progress bar. Written from the calls that the program makes; not the framework's code.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
@@ -385,6 +386,9 @@ namespace WelmeVio.Restore.Exchange
 			internal void Set(IntPtr value) { Interlocked.Exchange(ref handle, value.ToInt64()); }
 		}
 
+		/// <summary>The popups in their modal loops, each on its own thread.</summary>
+		private static readonly List<OpeningFileFromBackupDlg> shownPopups = new List<OpeningFileFromBackupDlg>();
+
 		private readonly object sync = new object();
 		private readonly ManualResetEvent loopEnded = new ManualResetEvent(false);
 		private readonly HandleWindow win32Window = new HandleWindow();
@@ -488,6 +492,10 @@ namespace WelmeVio.Restore.Exchange
 			}
 			finally
 			{
+				lock (shownPopups)
+				{
+					shownPopups.Remove(this);
+				}
 				lock (sync)
 				{
 					// The handle belongs to this thread, which ends now: destroy it here so that a
@@ -501,17 +509,73 @@ namespace WelmeVio.Restore.Exchange
 			}
 		}
 
-		/// <summary>Ends the popup. Works from any thread, also before the popup is shown.</summary>
+		/// <summary>
+		/// Ends the popup. Works from any thread, also before the popup is shown. From another
+		/// thread it returns once the popup's loop has ended (or after 5 s): Mono's X11 driver
+		/// shares one display connection between threads, and windows that the caller shows next
+		/// must not draw while the popup's thread still does.
+		/// </summary>
 		public void EndShowingDlg()
 		{
-			bool post;
+			bool post, wait;
 			lock (sync)
 			{
 				endRequested = true;
 				post = phase == Phase.Shown;
+				wait = (phase == Phase.Starting || phase == Phase.Shown) && Thread.CurrentThread != popupThread;
 			}
 			if (post)
 				Post(new MethodInvoker(CloseForEnd));
+			if (wait)
+			{
+				try
+				{
+					loopEnded.WaitOne(5000);
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}
+		}
+
+		/// <summary>
+		/// Holds each popup that is shown on another thread still until the result is disposed: its
+		/// thread waits and paints nothing. Mono's X11 driver keeps one text caret for all threads,
+		/// frees its graphics context at each caret move on the caret's thread, and redraws the
+		/// caret after each paint on any thread without a lock; so a dialog with a text box holds
+		/// the popups of other threads while it is open, or a popup's paint may crash the process.
+		/// </summary>
+		internal static IDisposable HoldPopupsOfOtherThreads()
+		{
+			ManualResetEvent release = new ManualResetEvent(false);
+			List<OpeningFileFromBackupDlg> popups;
+			lock (shownPopups)
+			{
+				popups = shownPopups.FindAll(p => p.popupThread != Thread.CurrentThread);
+			}
+			foreach (OpeningFileFromBackupDlg popup in popups)
+			{
+				ManualResetEvent held = new ManualResetEvent(false);
+				try
+				{
+					popup.BeginInvoke(new MethodInvoker(() => { held.Set(); release.WaitOne(); }));
+					WaitHandle.WaitAny(new WaitHandle[] { held, popup.loopEnded }, 5000);
+				}
+				catch (InvalidOperationException)
+				{
+					// The handle or the popup is gone (also ObjectDisposedException): it has closed.
+				}
+			}
+			return new PopupHold(release);
+		}
+
+		private sealed class PopupHold : IDisposable
+		{
+			private readonly ManualResetEvent release;
+
+			internal PopupHold(ManualResetEvent release) { this.release = release; }
+
+			public void Dispose() { release.Set(); }
 		}
 
 		protected override void OnHandleCreated(EventArgs e)
@@ -536,6 +600,10 @@ namespace WelmeVio.Restore.Exchange
 					return;
 				phase = Phase.Shown;
 				end = endRequested;
+			}
+			lock (shownPopups)
+			{
+				shownPopups.Add(this);
 			}
 			ApplyMessage();
 			// Ended before it was shown: close as soon as the modal loop runs.
