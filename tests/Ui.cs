@@ -51,6 +51,19 @@ namespace GRT.Tests
 
 		static void Tick(object sender, EventArgs e)
 		{
+			// An exception leaving a Tick would leave Mono's timer busy for good.
+			try
+			{
+				OfferForms();
+			}
+			catch (Exception ex)
+			{
+				failure = failure ?? ex;
+			}
+		}
+
+		static void OfferForms()
+		{
 			if (handler == null)
 				return;
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
