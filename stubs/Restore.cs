@@ -154,9 +154,19 @@ namespace WelmeVio.BA.Restore
 			get { return guestMount != null ? guestMount.MountPath : Catalogue.BackupLocation; }
 		}
 
+		/// <summary>
+		/// The owner of the usage and error boxes: the form once it has a window. Help and bad
+		/// arguments come before the form is shown, and nobody disposes it then; Mono's finalizer of
+		/// a box owned by such a form lays the form out and crashes.
+		/// </summary>
+		private IWin32Window BoxOwner
+		{
+			get { return owner != null && owner.IsHandleCreated ? owner : null; }
+		}
+
 		public void ShowUsage()
 		{
-			MessageBox.Show(owner, usage, applicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show(BoxOwner, usage, applicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		public bool ValidateCommandLineArguments(bool showErrors)
@@ -167,7 +177,7 @@ namespace WelmeVio.BA.Restore
 			else if (error == null && !File.Exists(cataloguePath))
 				error = string.Format("The catalogue file {0} does not exist.", cataloguePath);
 			if (error != null && showErrors)
-				MessageBox.Show(owner, error, applicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(BoxOwner, error, applicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			return error == null;
 		}
 
