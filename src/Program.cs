@@ -52,6 +52,9 @@ namespace GRT
 		{
 
 			Thread dialogThread = new Thread(_ShowPopupWhilePreparingMainForm);
+			// The event is reset before the popup's thread starts, so a later call waits for its own
+			// popup and not for an earlier one.
+			_loadingPopupCreated.Reset();
 			dialogThread.Start();
 
 			_loadingPopupCreated.WaitOne();
@@ -61,9 +64,6 @@ namespace GRT
 
 		private void _ShowPopupWhilePreparingMainForm()
 		{
-			// The event is reset before the popup is built, so a later call waits for its own
-			// popup and not for an earlier one.
-			_loadingPopupCreated.Reset();
 			_loadingPopup = new OpeningFileFromBackupDlg();
 			_loadingPopupCreated.Set();
 
