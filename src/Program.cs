@@ -55,9 +55,6 @@ namespace GRT
 			// own popup and not for an earlier one.
 			_loadingPopupCreated.Reset();
 			Thread dialogThread = new Thread(_ShowPopupWhilePreparingMainForm);
-			// The event is reset before the popup's thread starts, so a later call waits for its own
-			// popup and not for an earlier one.
-			_loadingPopupCreated.Reset();
 			dialogThread.Start();
 
 			_loadingPopupCreated.WaitOne();
