@@ -218,6 +218,9 @@ namespace WelmeVio.BA.IO.DirectoryPicker
 						guestNode.Tag = new VssGuestNodeTag(guest);
 						writer.Nodes.Add(guestNode);
 					}
+					// Expanded before it joins the tree: expanding a node in the tree scrolls the
+					// window, which on Mono's X11 can block while the opening popup's thread draws.
+					writer.Expand();
 					Tree.Nodes.Add(writer);
 				}
 				Tree.Nodes.AddRange(nodes.ToArray());
@@ -225,10 +228,6 @@ namespace WelmeVio.BA.IO.DirectoryPicker
 			finally
 			{
 				Tree.EndUpdate();
-			}
-			if (guests.Count > 0)
-			{
-				Tree.Nodes[0].Expand();
 			}
 		}
 
