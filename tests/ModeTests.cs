@@ -11,16 +11,20 @@ namespace GRT.Tests
 	public class ModeTests
 	{
 		/// <summary>
-		/// Handles the forms of one restore: prepare runs on the main window, then Restore is clicked;
-		/// the progress form is closed when it is done, then the main window. A message box fails the run.
+		/// Runs Main with the arguments; on the main window prepare runs, then Restore is clicked. The
+		/// progress form is closed when it is done, then the main window. Fails on any message box.
 		/// </summary>
-		static Func<Form, bool> RestoreThenClose(Action<GRT.Controls.GRTMainForm> prepare)
+		static void Restore(Action<GRT.Controls.GRTMainForm> prepare, params string[] args)
 		{
-			return form =>
+			var messages = new List<string>();
+			Ui.Run(() => Ui.Main(args), form =>
 			{
-				File.AppendAllText("/tmp/issue6-trace.txt", DateTime.Now.ToString("HH:mm:ss.fff ") + form.GetType().Name + " " + Ui.MessageText(form) + "\n");
 				if (Ui.MessageText(form) != null)
-					throw new InvalidOperationException(Ui.MessageText(form));
+				{
+					messages.Add(Ui.MessageText(form));
+					form.Close();
+					return true;
+				}
 				if (form is GRT.GRTProgress.GRTProgressForm)
 				{
 					Button done = (Button)Ui.Find(form, "buttonClose");
@@ -29,7 +33,7 @@ namespace GRT.Tests
 					done.PerformClick();
 					return true;
 				}
-				// Mono's X11 calls from the opening popup's thread can block the tree's, so wait until it is gone.
+				// Mono's X11 calls from the opening popup's thread can block the tree's: wait until it is gone.
 				if (!Ui.IsMainForm(form) || Application.OpenForms.OfType<WelmeVio.Restore.Exchange.OpeningFileFromBackupDlg>().Any())
 					return false;
 				var grt = Ui.Grt(form);
@@ -37,7 +41,8 @@ namespace GRT.Tests
 				grt.buttonRestore.PerformClick();
 				form.Close();
 				return true;
-			};
+			});
+			Assert.Empty(messages);
 		}
 
 		static ComboBox RestoreTo(GRT.Controls.GRTMainForm grt)
@@ -60,11 +65,11 @@ namespace GRT.Tests
 				try
 				{
 					string[] choices = null;
-					Ui.Run(() => Ui.Main(backup.Catalogue), RestoreThenClose(grt =>
+					Restore(grt =>
 					{
 						choices = RestoreTo(grt).Items.Cast<string>().ToArray();
 						Ui.Node(grt, relative).Checked = true;
-					}));
+					}, backup.Catalogue);
 					Assert.Equal(new[] { "Restore to  Exchange", "Restore files only" }, choices);
 					Assert.Equal("content of " + relative + "/mail/box.edb", File.ReadAllText(Path.Combine(original, "mail", "box.edb")));
 				}
@@ -84,7 +89,7 @@ namespace GRT.Tests
 				string texts = null;
 				string[] choices = null, drives = null, guests = null;
 				var notes = new List<bool>();
-				Ui.Run(() => Ui.Main(backup.Catalogue), RestoreThenClose(grt =>
+				Restore(grt =>
 				{
 					texts = string.Join("|", new[] { "labelWhatToCopy", "labelWhereToCopy", "buttonRestore" }.Select(n => Ui.Text(grt, n).Replace("&", "")));
 					choices = RestoreTo(grt).Items.Cast<string>().ToArray();
@@ -102,7 +107,7 @@ namespace GRT.Tests
 					notes.Add(note.Visible);
 					RestoreTo(grt).SelectedIndex = 1;
 					Ui.Find(grt, "folderBrowserTextBox1").Text = backup.Target;
-				}));
+				}, backup.Catalogue);
 				Assert.Equal("1. What to recover|2. How to recover|Recover", texts);
 				Assert.Equal(new[] { "Recover guest into Hyper-V", "Export guest files" }, choices);
 				Assert.Equal(new[] { "Hyper-V", "srv" }, drives);
@@ -121,7 +126,7 @@ namespace GRT.Tests
 				string[] drives = null, mounts = null;
 				string choice = null;
 				bool locked = false;
-				Ui.Run(() => Ui.Main(backup.Catalogue, "-guest", "web01"), RestoreThenClose(grt =>
+				Restore(grt =>
 				{
 					drives = Texts(Ui.Tree(grt).Nodes);
 					mounts = MountToolConfiguration.Instance.CurrentMountList.Select(m => m.OriginalSourceString).ToArray();
@@ -129,7 +134,7 @@ namespace GRT.Tests
 					locked = !RestoreTo(grt).Enabled;
 					Ui.Node(grt, "web.config").Checked = true;
 					Ui.Find(grt, "folderBrowserTextBox1").Text = backup.Target;
-				}));
+				}, backup.Catalogue, "-guest", "web01");
 				Assert.Equal(new[] { "inetpub", "web.config" }, drives);
 				Assert.Equal(new[] { Path.Combine(backup.Folder, "web01") }, mounts);
 				Assert.Equal("To specific location", choice);
