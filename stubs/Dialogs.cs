@@ -51,14 +51,17 @@ namespace WelmeVio.Windows.Forms.Components
 			};
 		}
 
-		internal static Image BannerImage(BannerFormType type)
+		/// <summary>The 32x32 icon of the banner type at the dialog's top left.</summary>
+		internal static PictureBox BannerPicture(BannerFormType type)
 		{
-			switch (type)
+			Icon icon = type == BannerFormType.Error ? SystemIcons.Error : type == BannerFormType.Warning ? SystemIcons.Warning : SystemIcons.Information;
+			return new PictureBox
 			{
-				case BannerFormType.Error: return SystemIcons.Error.ToBitmap();
-				case BannerFormType.Warning: return SystemIcons.Warning.ToBitmap();
-				default: return SystemIcons.Information.ToBitmap();
-			}
+				Name = "pictureBox",
+				Image = icon.ToBitmap(),
+				Location = new Point(Margin, Margin),
+				Size = new Size(32, 32)
+			};
 		}
 
 		/// <summary>A fixed dialog: no minimize or maximize box, not in the taskbar.</summary>
@@ -204,13 +207,7 @@ namespace WelmeVio.Windows.Forms.Popups
 		{
 			DialogLayout.SetUpFixedDialog(this, title);
 			int left = DialogLayout.Margin * 2 + 32;
-			PictureBox picture = new PictureBox
-			{
-				Name = "pictureBox",
-				Image = DialogLayout.BannerImage(BannerFormType.Warning),
-				Location = new Point(DialogLayout.Margin, DialogLayout.Margin),
-				Size = new Size(32, 32)
-			};
+			PictureBox picture = DialogLayout.BannerPicture(BannerFormType.Warning);
 			Label labelMessage = DialogLayout.MakeMessageLabel("labelMessage", message, Font, new Point(left, DialogLayout.Margin), TextWidth);
 			int buttonTop = Math.Max(labelMessage.Bottom, picture.Bottom) + DialogLayout.Margin;
 			int width = left + TextWidth + DialogLayout.Margin;
@@ -257,13 +254,7 @@ namespace WelmeVio.Diagnostics
 			string message = exception == null ? "" : exception.Message;
 			int left = DialogLayout.Margin * 2 + 32;
 			int textWidth = ClientSize.Width - left - DialogLayout.Margin;
-			PictureBox picture = new PictureBox
-			{
-				Name = "pictureBox",
-				Image = DialogLayout.BannerImage(BannerFormType.Error),
-				Location = new Point(DialogLayout.Margin, DialogLayout.Margin),
-				Size = new Size(32, 32)
-			};
+			PictureBox picture = DialogLayout.BannerPicture(BannerFormType.Error);
 			Label labelMessage = DialogLayout.MakeMessageLabel("labelMessage", message, Font, new Point(left, DialogLayout.Margin), textWidth);
 			if (labelMessage.Height > 120)
 				labelMessage.Height = 120;

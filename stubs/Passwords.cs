@@ -58,13 +58,7 @@ namespace WelmeVio.Restore.Passwords
 			AutoScaleMode = AutoScaleMode.None;
 
 			int left = DialogLayout.Margin * 2 + 32;
-			PictureBox picture = new PictureBox
-			{
-				Name = "pictureBox",
-				Image = DialogLayout.BannerImage(type),
-				Location = new Point(DialogLayout.Margin, DialogLayout.Margin),
-				Size = new Size(32, 32)
-			};
+			PictureBox picture = DialogLayout.BannerPicture(type);
 			Label labelMessage = DialogLayout.MakeMessageLabel("labelMessage", message, Font, new Point(left, DialogLayout.Margin), TextWidth);
 			int rowTop = Math.Max(labelMessage.Bottom, picture.Bottom) + DialogLayout.Margin;
 			Label labelPassword = new Label
