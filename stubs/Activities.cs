@@ -1,7 +1,7 @@
 // Stand-in for the framework's activities: an activity carries a progress object, and the
 // activity monitor shows it in the detail control that the progress class names.
 using System;
-using System.Threading;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using WelmeVio.BA.Activities;
 
@@ -36,12 +36,15 @@ namespace WelmeVio.BA.Activities
 namespace WelmeVio.BA.Activities.Controls
 {
 	using WelmeVio.Activities;
+	using WelmeVio.BA.Restore.Progress;
 
 	public class ActivityMonitor : UserControl
 	{
+		private static readonly System.Reflection.MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		private readonly List<object> waiting = new List<object>();
 		private Activity activity;
 		private IActivityDetail detail;
-		private int updatePending;
+		private bool updatePending;
 
 		public bool GroupSubActivities { get; set; }
 
@@ -61,20 +64,50 @@ namespace WelmeVio.BA.Activities.Controls
 		}
 
 		/// <summary>
-		/// Shows the progress on the UI thread. At most one update waits there at a time, and it
-		/// reads the latest progress, so a fast activity does not flood the UI.
+		/// Queues a copy of the progress, taken on the thread that raised the change, and shows the
+		/// queue on the UI thread. A waiting copy is dropped only for a later one of the same status,
+		/// so a fast activity does not flood the UI and no change of status is lost.
 		/// </summary>
 		private void OnActivityChanged(object sender, EventArgs e)
 		{
-			if (InvokeRequired)
-			{
-				if (Interlocked.Exchange(ref updatePending, 1) == 0)
-					BeginInvoke(new EventHandler(OnActivityChanged), sender, e);
+			if (sender != activity)
 				return;
+			object copy = memberwiseClone.Invoke(activity.Progress, null);
+			bool schedule;
+			lock (waiting)
+			{
+				int last = waiting.Count - 1;
+				if (last >= 0 && StatusOf(waiting[last]) == StatusOf(copy))
+					waiting[last] = copy;
+				else
+					waiting.Add(copy);
+				schedule = !updatePending;
+				updatePending = true;
 			}
-			Interlocked.Exchange(ref updatePending, 0);
-			if (sender == activity)
-				detail.ActivityDetail = activity.Progress;
+			if (!schedule)
+				return;
+			if (InvokeRequired)
+				BeginInvoke(new MethodInvoker(ShowWaiting));
+			else
+				ShowWaiting();
+		}
+
+		private static RestoreProgressStatus? StatusOf(object progress)
+		{
+			return (progress as RestoreProgress)?.CurrentStatus;
+		}
+
+		private void ShowWaiting()
+		{
+			object[] changes;
+			lock (waiting)
+			{
+				changes = waiting.ToArray();
+				waiting.Clear();
+				updatePending = false;
+			}
+			foreach (object change in changes)
+				detail.ActivityDetail = change;
 		}
 	}
 }

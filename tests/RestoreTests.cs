@@ -68,7 +68,7 @@ namespace GRT.Tests
 			{
 				var written = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
 				File.SetLastWriteTimeUtc(Path.Combine(backup.Folder, "home/u/a.txt"), written);
-				string status = null, items = null, log = null;
+				string status = null, items = null, log = null, from = null, to = null;
 				WithMainWindow(backup, grt =>
 				{
 					((CheckBox)Ui.Find(grt, "checkBoxRestoreNTFSAttr")).Checked = true;
@@ -79,11 +79,15 @@ namespace GRT.Tests
 						return false;
 					status = Details(progress, "labelProgress");
 					items = Details(progress, "labelItemsRestored");
+					from = Details(progress, "labelFromValue");
+					to = Details(progress, "labelToValue");
 					log = File.ReadAllText(progress.Controller.RestoreLogFullPath);
 					return true;
 				});
 				Assert.Equal("Completed", status);
 				Assert.Equal("3", items);
+				Assert.Equal(Path.Combine(backup.Folder, "srv/www/x.html"), from);
+				Assert.Equal(Path.Combine(backup.Target, "srv/www/x.html"), to);
 				string[] restored = Directory.GetFiles(backup.Target, "*", SearchOption.AllDirectories)
 					.Select(f => f.Substring(backup.Target.Length + 1)).OrderBy(f => f).ToArray();
 				Assert.Equal(new[] { "home/u/a.txt", "srv/www/css/y.css", "srv/www/x.html" }, restored);
