@@ -123,7 +123,7 @@ namespace WelmeVio.Logging
 {
 	public enum ErrorLevel { Information, Warning, Error }
 
-	/// <summary>Appends lines to &lt;temp&gt;/&lt;ApplicationName&gt;.log.</summary>
+	/// <summary>Appends lines to &lt;local application data&gt;/&lt;ApplicationName&gt;.log, in the user's own folder.</summary>
 	public static class EventLog
 	{
 		private static readonly object sync = new object();
@@ -133,7 +133,8 @@ namespace WelmeVio.Logging
 			get
 			{
 				string name = WelmeVio.Software.Software.Instance.ApplicationName;
-				return System.IO.Path.Combine(System.IO.Path.GetTempPath(), (string.IsNullOrEmpty(name) ? "GRT" : name) + ".log");
+				string folder = System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)).FullName;
+				return System.IO.Path.Combine(folder, (string.IsNullOrEmpty(name) ? "GRT" : name) + ".log");
 			}
 		}
 
