@@ -382,6 +382,7 @@ namespace WelmeVio.Restore.Exchange
 
 		private readonly object sync = new object();
 		private readonly ManualResetEvent loopEnded = new ManualResetEvent(false);
+		private readonly ManualResetEvent shown = new ManualResetEvent(false);
 		private readonly HandleWindow win32Window = new HandleWindow();
 		private readonly Label labelMessage;
 		private Phase phase = Phase.NotShown;
@@ -602,6 +603,29 @@ namespace WelmeVio.Restore.Exchange
 				Post(new MethodInvoker(CloseForEnd));
 		}
 
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			shown.Set();
+		}
+
+		/// <summary>
+		/// Returns once the popup is on the screen or its loop has ended (or after 5 s). Mono sends
+		/// a window's messages to the thread that made its handle, and stacks modal windows in the
+		/// order they are shown: a box that another thread shows above the popup before it is up
+		/// would make the popup's handle there, or lose the keyboard to the popup.
+		/// </summary>
+		internal void WaitUntilShown()
+		{
+			try
+			{
+				WaitHandle.WaitAny(new WaitHandle[] { shown, loopEnded }, 5000);
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			// A close that EndShowingDlg did not ask for (Alt+F4) counts as Cancel.
@@ -618,7 +642,10 @@ namespace WelmeVio.Restore.Exchange
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
+			{
 				loopEnded.Close();
+				shown.Close();
+			}
 			base.Dispose(disposing);
 		}
 

@@ -181,8 +181,10 @@ namespace WelmeVio.BA.Restore
 			return error == null;
 		}
 
+		/// <summary>Opens the catalogue once the popup is up, so that what is shown above it comes after it.</summary>
 		public void Initialize(OpeningFileFromBackupDlg popup)
 		{
+			popup.WaitUntilShown();
 			Catalogue = Catalogue.Load(cataloguePath);
 			if (guestName != null)
 				guestMount = MountToolConfiguration.Instance.Mount(System.IO.Path.Combine(Catalogue.BackupLocation, guestName));
