@@ -44,7 +44,6 @@ namespace WelmeVio.BA.Activities.Controls
 		private readonly List<object> waiting = new List<object>();
 		private Activity activity;
 		private IActivityDetail detail;
-		private bool updatePending;
 
 		public bool GroupSubActivities { get; set; }
 
@@ -76,13 +75,13 @@ namespace WelmeVio.BA.Activities.Controls
 			bool schedule;
 			lock (waiting)
 			{
+				// A non-empty queue already has a ShowWaiting on its way.
+				schedule = waiting.Count == 0;
 				int last = waiting.Count - 1;
 				if (last >= 0 && StatusOf(waiting[last]) == StatusOf(copy))
 					waiting[last] = copy;
 				else
 					waiting.Add(copy);
-				schedule = !updatePending;
-				updatePending = true;
 			}
 			if (!schedule)
 				return;
@@ -104,7 +103,6 @@ namespace WelmeVio.BA.Activities.Controls
 			{
 				changes = waiting.ToArray();
 				waiting.Clear();
-				updatePending = false;
 			}
 			foreach (object change in changes)
 				detail.ActivityDetail = change;
