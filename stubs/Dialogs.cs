@@ -617,13 +617,7 @@ namespace WelmeVio.Restore.Exchange
 		/// </summary>
 		internal void WaitUntilShown()
 		{
-			try
-			{
-				WaitHandle.WaitAny(new WaitHandle[] { shown, loopEnded }, 5000);
-			}
-			catch (ObjectDisposedException)
-			{
-			}
+			WaitForOrLoopEnd(shown);
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
@@ -688,9 +682,15 @@ namespace WelmeVio.Restore.Exchange
 			{
 				return;
 			}
+			WaitForOrLoopEnd(result.AsyncWaitHandle);
+		}
+
+		/// <summary>Waits until the handle is set or ShowModal's loop has ended, at most 5 s.</summary>
+		private void WaitForOrLoopEnd(WaitHandle handle)
+		{
 			try
 			{
-				WaitHandle.WaitAny(new WaitHandle[] { result.AsyncWaitHandle, loopEnded }, 5000);
+				WaitHandle.WaitAny(new WaitHandle[] { handle, loopEnded }, 5000);
 			}
 			catch (ObjectDisposedException)
 			{
