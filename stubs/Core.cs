@@ -133,8 +133,7 @@ namespace WelmeVio.Logging
 			get
 			{
 				string name = WelmeVio.Software.Software.Instance.ApplicationName;
-				string folder = System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)).FullName;
-				return System.IO.Path.Combine(folder, (string.IsNullOrEmpty(name) ? "GRT" : name) + ".log");
+				return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), (string.IsNullOrEmpty(name) ? "GRT" : name) + ".log");
 			}
 		}
 
@@ -142,7 +141,10 @@ namespace WelmeVio.Logging
 		{
 			lock (sync)
 			{
-				System.IO.File.AppendAllText(LogFilePath, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} [{2}] {3}{4}", DateTime.Now, level, source, message, Environment.NewLine));
+				string path = LogFilePath;
+				// The user's own folder may not exist yet.
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+				System.IO.File.AppendAllText(path, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} [{2}] {3}{4}", DateTime.Now, level, source, message, Environment.NewLine));
 			}
 		}
 
