@@ -122,7 +122,7 @@ namespace GRT
 
 		public List<IDriveInfo> GetNetworkDriveInfos()
 		{
-			return new List<IDriveInfo>(GlobalNetworkPathList);
+			return new List<IDriveInfo>(GlobalNetworkPathList ?? new NetworkPath[0]);
 		}
 
 	}

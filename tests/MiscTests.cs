@@ -212,6 +212,7 @@ namespace GRT.Tests
 		[Fact]
 		public void NetworkDrivesProvider_keeps_one_entry_per_share_and_per_key()
 		{
+			Assert.Empty(new NetworkDrivesProvider().GetNetworkDriveInfos());
 			var provider = new NetworkDrivesProvider();
 			var logon = new LogonUPD(true);
 			provider.AddNetworkPath(new NetworkPath(@"\\srv\share", logon));

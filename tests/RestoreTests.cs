@@ -176,27 +176,32 @@ namespace GRT.Tests
 					backup.Add("many/f" + i + ".txt", "x");
 				string status = null;
 				int processed = 0;
-				bool subscribed = false, clicked = false;
+				bool subscribed = false, clicked = false, ended = false;
 				WithMainWindow(backup, grt => Restore(grt, backup.Target, "many"), progress =>
 				{
-					// A busy UI fires no timer, so Cancel is clicked through the UI's queue once a
-					// file has been restored.
+					// A busy UI fires no timer, so Cancel, and Done at once after it, are clicked
+					// through the UI's queue once a file has been restored.
 					if (!subscribed && (subscribed = true))
+					{
 						progress.Controller.Activities.Changed += (s, e) =>
 						{
 							if (progress.Controller.Progress.ItemsProcessed > 0 && !clicked)
 							{
 								clicked = true;
-								progress.BeginInvoke(new Action(() => Ui.Click(progress, "buttonCancel")));
+								progress.BeginInvoke(new Action(() => { Ui.Click(progress, "buttonCancel"); Ui.Click(progress, "buttonClose"); }));
 							}
 						};
-					// The errors button is enabled when the restore has ended.
-					if (!Ui.Find(progress, "buttonErrors").Enabled || !Done(progress))
-						return false;
-					status = Details(progress, "labelProgress");
-					processed = progress.Controller.Progress.ItemsProcessed;
-					return true;
+						// The dialog closes only when the restore has ended, which enables the errors button.
+						progress.FormClosed += (s, e) =>
+						{
+							ended = Ui.Find(progress, "buttonErrors").Enabled;
+							status = Details(progress, "labelProgress");
+							processed = progress.Controller.Progress.ItemsProcessed;
+						};
+					}
+					return false;
 				});
+				Assert.True(ended);
 				Assert.Equal("Cancelled", status);
 				Assert.InRange(processed, 1, 2999);
 				Assert.Equal(processed, Directory.GetFiles(Path.Combine(backup.Target, "many")).Length);

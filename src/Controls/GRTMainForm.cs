@@ -315,13 +315,13 @@ namespace GRT.Controls
 			directoryControl.ErrorPopulatingDirectoryTree += logFailure;
 
 			// Retry loop: runs once, and repeats only while a populate attempt failed and the user
-			// then confirmed the backup location. Every exit through a return leaves logFailure
-			// attached to ErrorPopulatingDirectoryTree; only the break and normal-exit paths reach
-			// the detach below.
+			// then confirmed the backup location. Each exit through a return detaches logFailure
+			// from ErrorPopulatingDirectoryTree first, as the detach below does for the others.
 			do
 			{
 				if (loadingPopup.Cancelled)
 				{
+					directoryControl.ErrorPopulatingDirectoryTree -= logFailure;
 					return false;
 				}
 
@@ -330,6 +330,7 @@ namespace GRT.Controls
 				{
 					if (!AcquireAndVerifyPassword(loadingPopup.Win32Window))
 					{
+						directoryControl.ErrorPopulatingDirectoryTree -= logFailure;
 						return false;
 					}
 				}
@@ -355,6 +356,7 @@ namespace GRT.Controls
 						{
 							MessageBox.Show(loadingPopup, exception.Message, Software.Instance.ProductName,
 								MessageBoxButtons.OK, MessageBoxIcon.Error);
+							directoryControl.ErrorPopulatingDirectoryTree -= logFailure;
 							return false;
 						}
 
@@ -367,6 +369,7 @@ namespace GRT.Controls
 									MessageBox.Show(loadingPopup, VhdmpHangMitigator.VhdmpHangMessage,
 										Software.Instance.ProductName,
 										MessageBoxButtons.OK, MessageBoxIcon.Error);
+									directoryControl.ErrorPopulatingDirectoryTree -= logFailure;
 									return false;
 								}
 							}
@@ -381,6 +384,7 @@ namespace GRT.Controls
 					{
 						MessageBox.Show(loadingPopup, exception.Message,
 							Software.Instance.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						directoryControl.ErrorPopulatingDirectoryTree -= logFailure;
 						return false;
 					}
 

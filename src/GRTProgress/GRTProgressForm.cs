@@ -229,12 +229,17 @@ namespace GRT.GRTProgress
                     ShowError(args.Error.Message);
                 }
             }
+            if (this.closeWhenCopyEnds)
+            {
+                this.Close();
+            }
         }
 
         private void button_cancelCopy_Click(object sender, EventArgs e)
         {
             // Only flags cancellation; the worker stops when the activities next check the flag.
-            // Done is enabled at once so the dialog can be closed meanwhile.
+            // Done is enabled at once; clicked meanwhile, it closes the dialog once the worker has
+            // ended (see OnFormClosing).
             this.controller.Progress.Cancelled = true;
             this.buttonCancel.Enabled = false;
             this.buttonClose.Enabled = true;
@@ -272,6 +277,25 @@ namespace GRT.GRTProgress
         private void buttonClose_Click(object sender, EventArgs e)
         {
             Close();
+        }
+
+        /// <summary>
+        /// Set when Done was clicked while the worker still ran, after Cancel.
+        /// </summary>
+        bool closeWhenCopyEnds;
+
+        /// <summary>
+        /// Keeps the dialog open until the worker has ended, so neither the completion nor a
+        /// medium prompt reaches a disposed form; OnCopyComplete then closes it.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (this.bgw.IsBusy)
+            {
+                e.Cancel = true;
+                this.closeWhenCopyEnds = true;
+            }
+            base.OnFormClosing(e);
         }
     }
 }
