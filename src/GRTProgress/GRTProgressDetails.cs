@@ -154,8 +154,7 @@ namespace GRT.GRTProgress
                 // A value that is not a GRTProgress clears the stored reference but leaves the
                 // labels showing the last update.
                 this.progress = (value as GRTProgress);
-                bool flag = this.progress != null;
-                if (flag)
+                if (this.progress != null)
                 {
                     this.Update(this.progress);
                 }
@@ -177,10 +176,10 @@ namespace GRT.GRTProgress
         /// </summary>
         private void Update(GRTProgress detail)
         {
-            bool flag = detail.BytesRestoring != 0UL;
+            bool restoreFromCloud = detail.BytesRestoring != 0UL;
             // Byte-based progress is used only when bytes are arriving and the total is above
             // 10000. Otherwise the bar and percentage follow item counts.
-            bool flag2 = flag && detail.BytesTotal > 10000UL;
+            bool showByteProgress = restoreFromCloud && detail.BytesTotal > 10000UL;
             RestoreProgressStatus currentStatus = detail.CurrentStatus;
             if (currentStatus != RestoreProgressStatus.DataReceived)
             {
@@ -198,7 +197,7 @@ namespace GRT.GRTProgress
                     {
                         // On completion the bar fills to 100 in byte mode, or to the item total in
                         // item mode. Maximum is left as the last DataReceived update set it.
-                        this.progressBar1.Value = (flag2 ? 100 : detail.ItemsTotal);
+                        this.progressBar1.Value = (showByteProgress ? 100 : detail.ItemsTotal);
                         this.labelRestoreDetails.Text = string.Format(GRTProgressDetails.lsProcessedItems, detail.ItemsTotal);
                         this.labelProgress.Text = GRTProgressDetails.lsCompleted;
                     }
@@ -211,29 +210,26 @@ namespace GRT.GRTProgress
             }
             else
             {
-                bool flag3 = !string.IsNullOrWhiteSpace(detail.From);
                 // A caption and its value are hidden together when the path is blank, so no empty
                 // "from" or "to" line is shown.
-                this.labelFrom.Visible = (this.labelFromValue.Visible = flag3);
+                this.labelFrom.Visible = (this.labelFromValue.Visible = !string.IsNullOrWhiteSpace(detail.From));
                 this.labelFromValue.Text = detail.From;
-                bool flag4 = !string.IsNullOrWhiteSpace(detail.CurrentFile);
-                this.labelTo.Visible = (this.labelToValue.Visible = flag4);
+                this.labelTo.Visible = (this.labelToValue.Visible = !string.IsNullOrWhiteSpace(detail.CurrentFile));
                 this.labelToValue.Text = detail.CurrentFile;
                 this.labelRestoreDetails.Text = string.Format(GRTProgressDetails.lsProcessingItems, detail.ItemsProcessed, detail.ItemsTotal);
-                int num = 0;
-                if (flag2)
+                int percent = 0;
+                if (showByteProgress)
                 {
                     // The byte ratio can exceed 100 when more bytes come in than BytesTotal, so it
                     // is clamped. For example, 5,000 of 20,000 bytes gives 25, and 25,000 of
                     // 20,000 would give 125, shown as 100.
-                    num = Convert.ToInt32(detail.BytesRestoring * 100UL / detail.BytesTotal);
-                    bool flag5 = num > 100;
-                    if (flag5)
+                    percent = Convert.ToInt32(detail.BytesRestoring * 100UL / detail.BytesTotal);
+                    if (percent > 100)
                     {
-                        num = 100;
+                        percent = 100;
                     }
                     this.progressBar1.Maximum = 100;
-                    this.progressBar1.Value = num;
+                    this.progressBar1.Value = percent;
                 }
                 else
                 {
@@ -241,13 +237,13 @@ namespace GRT.GRTProgress
                     this.progressBar1.Value = detail.ItemsProcessed;
                     // A zero item total gives 0% instead of dividing by zero. Integer division
                     // truncates, so 7 of 9 items shows 77.
-                    num = (detail.ItemsTotal > 0) ? (detail.ItemsProcessed * 100 / detail.ItemsTotal) : 0;
+                    percent = (detail.ItemsTotal > 0) ? (detail.ItemsProcessed * 100 / detail.ItemsTotal) : 0;
                 }
-                this.labelProgress.Text = string.Format(GRTProgressDetails.lsCompleteFormat, num);
+                this.labelProgress.Text = string.Format(GRTProgressDetails.lsCompleteFormat, percent);
             }
             // When bytes are arriving, the stats show in-flight bytes under the download captions.
             // Otherwise they show the final restored bytes.
-            this.ShowRestoreStatus(flag, detail.ItemsRestored, flag ? detail.BytesRestoring : detail.BytesRestored);
+            this.ShowRestoreStatus(restoreFromCloud, detail.ItemsRestored, restoreFromCloud ? detail.BytesRestoring : detail.BytesRestored);
             // Error and warning headers and counts appear only for a nonzero count. The count text
             // is still refreshed while they are hidden.
             this.labelErrorsCount.Visible = (this.labelErrors.Visible = (detail.ErrorsCount > 0));
@@ -261,11 +257,9 @@ namespace GRT.GRTProgress
         {
             // The stats block stays hidden until there is at least one item or byte to report. An
             // all-zero update leaves the previous captions and values in place.
-            bool flag = items == 0 && size == 0UL;
-            if (!flag)
+            if (!(items == 0 && size == 0UL))
             {
-                bool flag2 = restoreFromCloud;
-                if (flag2)
+                if (restoreFromCloud)
                 {
                     // In download mode the column header is blanked, because the row captions
                     // already say what is counted.
@@ -283,8 +277,7 @@ namespace GRT.GRTProgress
                 this.labelSizeRestored.Text = SimpleByteSizeFormatter.FormatSize(size);
                 // Visibility is switched on only once. Nothing in this control hides these labels
                 // again after they first appear.
-                bool flag3 = !this.labelFiles.Visible;
-                if (flag3)
+                if (!this.labelFiles.Visible)
                 {
                     this.labelFiles.Visible = true;
                     this.labelSize.Visible = true;
