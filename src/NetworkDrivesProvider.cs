@@ -28,7 +28,7 @@ namespace GRT
 			List<NetworkPath> newPathList = new List<NetworkPath>();
 			for (int i = 0; i < networkPaths.Length; i++)
 			{
-				bool existing = false; ;
+				bool existing = false;
 				//check if drive already exists (we don't have to check for differences
 				//as currently you can only change paths if you're viewing local paths
 				for (int j = 0; j < GlobalNetworkPathList.Length; j++)
