@@ -54,7 +54,7 @@ namespace GRT.Report
 			this.linkCopyToClipboard.TabIndex = 20;
 			this.linkCopyToClipboard.TabStop = true;
 			this.linkCopyToClipboard.Text = "Copy to clipboard";
-			this.linkCopyToClipboard.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+			this.linkCopyToClipboard.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkCopyToClipboard_LinkClicked);
             // 
             // textbox_messages
             // 
@@ -113,7 +113,7 @@ namespace GRT.Report
 		private System.ComponentModel.IContainer components;
 		#endregion
 		#region Item event handlers
-		private void linkLabel1_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+		private void linkCopyToClipboard_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
 			// Clipboard.SetText throws on a null or empty string, so a single space is copied when
 			// there is no text.
